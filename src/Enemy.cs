@@ -10,11 +10,11 @@ public class Enemy : MonoBehaviour
     void Start()
     {
         // The direction toward the world origin is used, flattened to the ground plane and
-        // normalized to unit speed.
+        // normalized, then scaled to enemy_speed.
         Vector3 velocity = Vector3.zero - transform.position;
         velocity.y = 0;
         velocity.Normalize();
-        rigidBody.velocity = velocity;
+        rigidBody.velocity = velocity * LevelLogic.Instance.config.enemy_speed;
         transform.forward = velocity;
     }
 

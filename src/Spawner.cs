@@ -31,7 +31,7 @@ public class Spawner : MonoBehaviour
             cooldown = 0f;
             float levelProgression = LevelLogic.Instance.time / LevelLogic.Instance.config.game_time;
             // Rounded to whole enemies and interpolated by elapsed level time over game_time.
-            int quantity = Mathf.RoundToInt(Mathf.Lerp(LevelLogic.Instance.config.spawner_quantityEnd, LevelLogic.Instance.config.spawner_quantityStart, levelProgression));
+            int quantity = Mathf.RoundToInt(Mathf.Lerp(LevelLogic.Instance.config.spawner_quantityStart, LevelLogic.Instance.config.spawner_quantityEnd, levelProgression));
             for(int i =0; i < quantity; i++)
             {
                 SpawnEnemy();
