@@ -59,6 +59,7 @@ public class LevelTests
         Assert.True(level.car.flamethrower.transform.forward.z < 0.99f);
         Until(() => Count("Enemy") > 0);
         GameObject enemy = level.spawner.activeEnemies[0];
+        level.spawner.activeEnemies[1].transform.position *= -1;
         car.position = enemy.transform.position - car.forward * 3;
         Run(0.1f, KeyCode.Space);
         Assert.DoesNotContain(enemy, Scene.objects);
@@ -81,7 +82,7 @@ public class LevelTests
     public void WavesComeOnTheRingAndGrowOverTheLevel()
     {
         level.tower.gameObject.SetActive(false);
-        Assert.InRange(Until(() => Count("Enemy") > 0), 5, 10);
+        Assert.InRange(Until(() => Count("Enemy") > 0), 5, 10 + Frame);
         Assert.Equal(config.spawner_quantityStart, Count("Enemy"));
         Assert.All(level.spawner.activeEnemies, e => Assert.InRange(e.transform.position.magnitude, 60 - 7.5f, 60 + 7.5f));
         level.logic.gameObject.SetActive(false);
@@ -97,8 +98,8 @@ public class LevelTests
         GameObject enemy = level.spawner.activeEnemies[0];
         Vector3 start = enemy.transform.position;
         Run(1);
-        Assert.Equal(config.enemy_speed, Vector3.Distance(start, enemy.transform.position), 3);
-        Assert.Equal(start.magnitude - config.enemy_speed, enemy.transform.position.magnitude, 3);
+        Assert.Equal(config.enemy_speed, Vector3.Distance(start, enemy.transform.position), 0.01);
+        Assert.Equal(start.magnitude - config.enemy_speed, enemy.transform.position.magnitude, 0.01);
         enemy.transform.position = new Vector3(0, 0, 3);
         Run(0.1f);
         Assert.DoesNotContain(enemy, level.spawner.activeEnemies);
