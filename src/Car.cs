@@ -22,7 +22,7 @@ public class Car : MonoBehaviour
         rightPressed = false;
         rigidBody.velocity = Vector3.zero;
         // Only the direction is kept; UpdateCamera sets the distance every physics step.
-        camVector = (camPlaceHolder.transform.localPosition * 1).normalized;
+        camVector = camPlaceHolder.transform.localPosition.normalized;
     }
 
     // Update is called once per frame

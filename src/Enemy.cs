@@ -41,7 +41,7 @@ public class Enemy : MonoBehaviour
     private void Kill()
     {
         GameObject explode = Instantiate(explodePrefab);
-        explode.transform.position = transform.position * 1;
+        explode.transform.position = transform.position;
         // The enemy is dropped from the spawner list so the tower no longer targets it.
         spawner.activeEnemies.Remove(this.gameObject);
         Destroy(this.gameObject);

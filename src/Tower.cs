@@ -57,7 +57,7 @@ public class Tower : MonoBehaviour
     {
         Rigidbody rigidBody = GameObject.Instantiate(bulletPrefab).GetComponent<Rigidbody>();
         // The bullet is aimed at the target's position at the moment of firing, with no lead.
-        rigidBody.transform.position = cannon.transform.position * 1;
+        rigidBody.transform.position = cannon.transform.position;
         rigidBody.velocity = (go.transform.position - cannon.transform.position).normalized * LevelLogic.Instance.config.tower_bulletSpeed;
         audioSource.Play();
     }
