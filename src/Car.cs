@@ -47,7 +47,7 @@ public class Car : MonoBehaviour
 
     private void ActivateFlamethrower()
     {
-        flamethrower.gameObject.SetActive(spacePressed);
+        flamethrower.SetActive(spacePressed);
         if(spacePressed)
         {
             flamethrower.transform.Rotate(0, LevelLogic.Instance.config.car_flameRotateSpeed * Time.deltaTime, 0);

@@ -48,7 +48,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public void SetActive(bool value) => activeSelf = value;
-        public GameObject gameObject => this;
         public Transform transform => GetComponent<Transform>();
 
         public T AddComponent<T>() where T : Component, new()
