@@ -4,11 +4,6 @@ public class CameraLogic : MonoBehaviour
 {
     public Car car;
 
-    public CameraLogic()
-    {
-
-    }
-
     // Update is called once per frame
     void Update()
     {
